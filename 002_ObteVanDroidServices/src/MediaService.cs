@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using ObteVan.Services;
+using Android.OS;
+using Android.Content;
+using Android.Net;
+using Xamarin.Forms;
+using Android.Media;
+using Android.Graphics;
+using Plugin.CurrentActivity;
+using Android.App;
+
+namespace ObteVan.Droid.Services
+{
+    /// <summary>
+    /// Android side of IMediaService; writes the bytes as a file in the shared pictures folder,
+    /// then asks the media scanner to index it.
+    /// </summary>
+    public class MediaService : IMediaService
+    {
+        Context CurrentContext
+        {
+            get
+            {
+                return Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity;
+            }
+         
+        }
+
+        public void SaveImageFromByte(byte[] imageByte, string fileName)
+        {
+            try
+            {
+
+            // The pictures folder is assumed to exist already; it is not created here.
+            var filePath = ((Java.IO.File)Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures)).ToString();
+            var filename = System.IO.Path.Combine(filePath, fileName);
+            // An existing file with the same name is overwritten.
+            System.IO.File.WriteAllBytes(filename, imageByte);
+
+            Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
+
+            // Without this scan broadcast the file is on disk but not in the gallery until the
+            // next system scan.
+            mediaScanIntent.SetData(Android.Net.Uri.FromFile(new Java.IO.File(filename)));
+            CurrentContext.SendBroadcast(mediaScanIntent);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+
+    }
+
+}
