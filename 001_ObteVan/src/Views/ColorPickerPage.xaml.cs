@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObteVan.Utils;
 using ObteVan.ViewModels;
 using System;
 
