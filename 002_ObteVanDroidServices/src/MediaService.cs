@@ -10,6 +10,8 @@ using Android.Graphics;
 using Plugin.CurrentActivity;
 using Android.App;
 
+[assembly: Dependency(typeof(ObteVan.Droid.Services.MediaService))]
+
 namespace ObteVan.Droid.Services
 {
     /// <summary>

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(ObteVan.Droid.Services.VideoThumbnailService))]
+
 namespace ObteVan.Droid.Services
 {
     public class VideoThumbnailService: IVideoThumbnailService
