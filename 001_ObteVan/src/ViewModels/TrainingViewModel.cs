@@ -19,6 +19,11 @@ namespace ObteVan.ViewModels
         private List<TrainingVideoModel> trainingVideos;
         private TrainingVideoModel selectedVideo;
 
+        /// <summary>
+        /// Address of the training feed; the start may point it at another server.
+        /// </summary>
+        public static string FeedUrl { get; set; } = "https://videos.example/apps/touchpoints/training.json";
+
         private IVideoThumbnailService videoThumbnailService => DependencyService.Get<IVideoThumbnailService>();
 
         public List<TrainingVideoModel> TrainingVideos
@@ -65,7 +70,16 @@ namespace ObteVan.ViewModels
 
             // The timestamp makes every request URL unique, so a cached copy of the feed is not
             // reused.
-            HttpResponseMessage response = await httpClient.GetAsync(String.Format("https://videos.example/apps/touchpoints/training.json?timestamp={0}", DateTime.UtcNow.ToBinary()));
+            HttpResponseMessage response;
+            try
+            {
+                response = await httpClient.GetAsync(String.Format("{0}?timestamp={1}", FeedUrl, DateTime.UtcNow.ToBinary()));
+            }
+            catch (HttpRequestException)
+            {
+                // An unreachable server is a failed download too, so the retry prompt shows.
+                response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
+            }
 
             if (response.IsSuccessStatusCode)
             {
