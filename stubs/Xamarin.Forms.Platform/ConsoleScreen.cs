@@ -274,7 +274,7 @@ namespace Xamarin.Forms
             Page page = CurrentPage;
             page?.Layout(new Rectangle(Point.Zero, size));
             var text = new StringBuilder();
-            if (application.MainPage is Shell shell && page == shell.CurrentPage)
+            if (application.MainPage is Shell shell && shell.Navigation.ModalStack.Count == 0)
                 text.AppendLine("=== " + string.Join(" | ", shell.CurrentItem.Items.Select(tab => tab == shell.CurrentItem.CurrentItem ? $"*{tab.Title}*" : tab.Title)) + " ===");
             else
                 text.AppendLine($"=== {page?.GetType().Name} ===");
@@ -294,7 +294,7 @@ namespace Xamarin.Forms
                 Slider slider => $"{slider.StyleId}: {slider.Value.ToString("0.##", CultureInfo.InvariantCulture)}",
                 Image image => PixelSize(image.Source) is Size pixels ? $"image {pixels.Width}x{pixels.Height}" : "[no image]",
                 ActivityIndicator busy => busy.IsRunning ? "(busy)" : null,
-                SKCanvasView canvas => $"canvas {canvas.Width}x{canvas.Height} at {Position(canvas)}",
+                SKCanvasView canvas => $"canvas {canvas.Width:0.#}x{canvas.Height:0.#} at {Position(canvas)}",
                 ColorWheel wheel => $"{wheel.StyleId}: {wheel.SelectedColor.ToHex()}",
                 MediaElement media => $"video {media.Source}" + (media.ShowsPlaybackControls ? " with playback controls" : ""),
                 _ => null
@@ -320,7 +320,7 @@ namespace Xamarin.Forms
                 x += v.X;
                 y += v.Y;
             }
-            return $"{x},{y}";
+            return $"{x:0.#},{y:0.#}";
         }
 
         /// <summary>
