@@ -69,20 +69,6 @@ namespace Xamarin.Forms
 
         public override void Post(SendOrPostCallback callback, object state) => work.Add(() => callback(state));
 
-        public override void Send(SendOrPostCallback callback, object state)
-        {
-            if (!IsInvokeRequired) {
-                callback(state);
-                return;
-            }
-            using var done = new ManualResetEventSlim();
-            Post(s => {
-                callback(s);
-                done.Set();
-            }, state);
-            done.Wait();
-        }
-
         /// <summary>
         /// Shows the application: every element platform-enabled, the first tab's page created.
         /// </summary>

@@ -63,7 +63,7 @@ namespace Xamarin.Forms
                 if (callback()) StartTimer(interval, callback);
             }));
 
-        public Ticker CreateTicker() => new ConsoleTicker();
+        public Ticker CreateTicker() => throw new NotSupportedException("The console screen does not animate");
 
         /// <summary>
         /// Every assembly beside the program, as an Android package loads them all.
@@ -128,15 +128,6 @@ namespace Xamarin.Forms
             int perLine = double.IsInfinity(widthConstraint) ? length : Math.Max(1, (int)((widthConstraint - padding) / charWidth));
             int lines = (length + perLine - 1) / perLine;
             return new Size(Math.Min(length, perLine) * charWidth + padding, lines * fontSize * 1.3 + padding / 2);
-        }
-
-        private class ConsoleTicker : Ticker
-        {
-            private Timer timer;
-
-            protected override void EnableTimer() => timer = new Timer(state => Device.BeginInvokeOnMainThread(() => SendSignals(-1)), null, 16, 16);
-
-            protected override void DisableTimer() => timer?.Dispose();
         }
     }
 }
