@@ -270,33 +270,33 @@ namespace Xamarin.Forms
             Console.Write(printed);
         }
 
-        private static void Print(Element element, StringBuilder text, string indent)
+        private static void Print(Element root, StringBuilder text, string indent)
         {
-            if (element == null || element is VisualElement visual && !visual.IsVisible) return;
-            string line = element switch {
-                Label label => label.Text ?? label.FormattedText?.ToString(),
-                Button button => $"[{button.Text}]" + (button.BackgroundColor == Color.Default ? "" : $" {button.BackgroundColor.ToHex()}") + (button.IsEnabled ? "" : " (disabled)"),
-                Switch toggle => $"{toggle.StyleId}: {(toggle.IsToggled ? "on" : "off")}",
-                Slider slider => $"{slider.StyleId}: {slider.Value.ToString("0.##", CultureInfo.InvariantCulture)}",
-                Image image => PixelSize(image.Source) is Size pixels ? $"image {pixels.Width}x{pixels.Height}" : "[no image]",
-                ActivityIndicator busy => busy.IsRunning ? "(busy)" : null,
-                SKCanvasView canvas => $"canvas {canvas.Width:0.#}x{canvas.Height:0.#} at {Position(canvas)}",
-                ColorWheel wheel => $"{wheel.StyleId}: {wheel.SelectedColor.ToHex()}",
-                MediaElement media => $"video {media.Source}" + (media.ShowsPlaybackControls ? " with playback controls" : ""),
-                _ => null
-            };
-            if (element is View view && Tap(view) != null) line += $" (tap {Tap(view).CommandParameter})";
-            if (!string.IsNullOrEmpty(line)) text.AppendLine(indent + line);
-            if (element is SelectableItemsView items && items.ItemsSource != null) {
-                int index = 0;
-                foreach (object item in items.ItemsSource) {
-                    text.AppendLine($"{indent}  {index++}:{(item == items.SelectedItem ? " (selected)" : "")}");
-                    View itemView = itemViews.GetValue(item, key => (View)items.ItemTemplate.CreateContent());
-                    itemView.BindingContext = item;
-                    Print(itemView, text, indent + "    ");
+            foreach (Element element in Visible(root)) {
+                string line = element switch {
+                    Label label => label.Text ?? label.FormattedText?.ToString(),
+                    Button button => $"[{button.Text}]" + (button.BackgroundColor == Color.Default ? "" : $" {button.BackgroundColor.ToHex()}") + (button.IsEnabled ? "" : " (disabled)"),
+                    Switch toggle => $"{toggle.StyleId}: {(toggle.IsToggled ? "on" : "off")}",
+                    Slider slider => $"{slider.StyleId}: {slider.Value.ToString("0.##", CultureInfo.InvariantCulture)}",
+                    Image image => PixelSize(image.Source) is Size pixels ? $"image {pixels.Width}x{pixels.Height}" : "[no image]",
+                    ActivityIndicator busy => busy.IsRunning ? "(busy)" : null,
+                    SKCanvasView canvas => $"canvas {canvas.Width:0.#}x{canvas.Height:0.#} at {Position(canvas)}",
+                    ColorWheel wheel => $"{wheel.StyleId}: {wheel.SelectedColor.ToHex()}",
+                    MediaElement media => $"video {media.Source}" + (media.ShowsPlaybackControls ? " with playback controls" : ""),
+                    _ => null
+                };
+                if (element is View view && Tap(view) != null) line += $" (tap {Tap(view).CommandParameter})";
+                if (!string.IsNullOrEmpty(line)) text.AppendLine(indent + line);
+                if (element is SelectableItemsView items && items.ItemsSource != null) {
+                    int index = 0;
+                    foreach (object item in items.ItemsSource) {
+                        text.AppendLine($"{indent}  {index++}:{(item == items.SelectedItem ? " (selected)" : "")}");
+                        View itemView = itemViews.GetValue(item, key => (View)items.ItemTemplate.CreateContent());
+                        itemView.BindingContext = item;
+                        Print(itemView, text, indent + "    ");
+                    }
                 }
             }
-            foreach (Element child in element.LogicalChildren) Print(child, text, indent);
         }
 
         private static string Position(VisualElement element)
