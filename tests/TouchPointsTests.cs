@@ -58,6 +58,30 @@ namespace ObteVan.Tests
         }
 
         [Fact]
+        public void OnACanvasWiderThanThePhotoTheJpegHoldsThePhotoWithoutBands()
+        {
+            Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(folder, "wide"));
+            StartWithPhoto();
+            Phone.Type("size 1920 720", "tap Next", "tap Next", "tap Next", "tap Save", "OK");
+
+            using SKBitmap jpeg = SKBitmap.Decode(Directory.GetFiles(Path.Combine(folder, "wide", "Pictures")).Single());
+            Assert.Equal((960, 720), (jpeg.Width, jpeg.Height));
+        }
+
+        [Fact]
+        public void ASaveThatFailsIsReportedAsNotSaved()
+        {
+            string notAFolder = Path.Combine(folder, "not-a-folder");
+            File.WriteAllText(notAFolder, "");
+            Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(notAFolder, "sdcard"));
+            StartWithPhoto();
+            Phone.Type("tap Next", "tap Next", "tap Next", "tap Save", "OK");
+
+            Assert.Contains("Alert \"Save image\": The image could not be saved. [OK]", Phone.Output.ToString());
+            Assert.DoesNotContain("was saved", Phone.Output.ToString());
+        }
+
+        [Fact]
         public void TheColourPickerHandsTheColourBackAndCloses()
         {
             StartWithPhoto();

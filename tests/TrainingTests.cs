@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -44,6 +45,20 @@ namespace ObteVan.Tests
             feed.Start();
             Phone.Type("Try again");
             Assert.Equal(2, ((TrainingViewModel)ConsoleScreen.Current.CurrentPage.BindingContext).TrainingVideos.Count);
+        }
+
+        [Fact]
+        public void AFeedThatNeverAnswersTimesOutIntoTheRetryAlert()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            TrainingViewModel.FeedUrl = $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}/training.json";
+            Phone.Start();
+            Phone.Type("tab Training");
+            // HttpClient gives up after its default 100 s
+            for (var waited = Stopwatch.StartNew(); waited.Elapsed < TimeSpan.FromSeconds(110) && !Phone.Output.ToString().Contains("Alert"); ) Phone.Type();
+            silent.Stop();
+            Assert.Contains("Alert \"Training\": The videos could not be downloaded. [Try again] [Cancel]", Phone.Output.ToString());
         }
 
         /// <summary>

@@ -49,6 +49,8 @@ namespace ObteVan.Droid.Services
             }
             catch (Exception)
             {
+                // Passed on, so the caller can tell the user that nothing was saved.
+                throw;
             }
         }
 

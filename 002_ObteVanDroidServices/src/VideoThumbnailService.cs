@@ -22,11 +22,13 @@ namespace ObteVan.Droid.Services
             retriever.SetDataSource(url, new Dictionary<string, string>());
 
             Bitmap bmp = retriever.GetFrameAtTime(usecond);
+            retriever.Release();
             if (bmp != null)
             {
                 MemoryStream ms = new MemoryStream();
                 // PNG is lossless, so the quality value 0 has no effect.
                 bmp.Compress(Bitmap.CompressFormat.Png, 0, ms);
+                bmp.Recycle();
                 var bitmapData = ms.ToArray();
                 // The bytes are copied out once so each stream request gets a fresh readable
                 // stream.

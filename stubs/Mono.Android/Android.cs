@@ -117,6 +117,8 @@ namespace Android.Graphics
             };
             return bitmap.Encode(stream, encoded, quality);
         }
+
+        public void Recycle() => bitmap.Dispose();
     }
 }
 
@@ -150,5 +152,7 @@ namespace Android.Media
             SKBitmap frame = png.Length > 0 ? SKBitmap.Decode(png.ToArray()) : null;
             return frame == null ? null : new Android.Graphics.Bitmap(frame);
         }
+
+        public void Release() => source = null;
     }
 }

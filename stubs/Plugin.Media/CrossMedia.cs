@@ -40,9 +40,9 @@ namespace Plugin.Media
 
 namespace Plugin.Media.Abstractions
 {
-    public class MediaFile
+    public class MediaFile : IDisposable
     {
-        private readonly Func<Stream> streamGetter;
+        private Func<Stream> streamGetter;
 
         public MediaFile(string path, Func<Stream> streamGetter)
         {
@@ -53,6 +53,8 @@ namespace Plugin.Media.Abstractions
         public string Path { get; }
 
         public Stream GetStream() => streamGetter();
+
+        public void Dispose() => streamGetter = null;
     }
 
     public class PickMediaOptions

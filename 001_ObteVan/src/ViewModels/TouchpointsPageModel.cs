@@ -292,6 +292,9 @@ namespace ObteVan.ViewModels {
                     EdgeStrength = 29;
                     Contrast = 0.68f;
                 });
+            } else {
+                // The paint makes the image that Save and Send use, so the new step paints at once.
+                Canvas.InvalidateSurface();
             }
         }
 
@@ -348,6 +351,7 @@ namespace ObteVan.ViewModels {
 
                 // Make copy because stream is temporary only
                 MemStream = new MemoryStream(photo.GetImageData().ToArray());
+                photo.Dispose();
             } else if (action == Strings["touchpoints-step1-from-camera"]) {
                 // Request permission
                 bool request = await App.Current.RequestPermissions(true, false, true);
@@ -369,7 +373,9 @@ namespace ObteVan.ViewModels {
                 MemStream = new MemoryStream();
                 // The plugin stream is temporary, so its bytes are copied out. The stream is left
                 // at its end, and the paint rewinds it before decoding.
-                photo.GetStream().CopyTo(MemStream);
+                using (Stream photoStream = photo.GetStream())
+                    photoStream.CopyTo(MemStream);
+                photo.Dispose();
             } else {
                 // Cancel or a dismissed sheet leaves the current image as it is.
                 return;
@@ -428,9 +434,15 @@ namespace ObteVan.ViewModels {
         private async System.Threading.Tasks.Task SaveFileAsync() {
             // Save
             DateTime now = DateTime.Now;
-            // The name is built from day, month, year and time without padding, so two different
-            // times can give the same name. One example is 1/11 versus 11/1 in the same year.
-            mediaService.SaveImageFromByte(imageBytes, $"touchpoints_{now.Day}{now.Month}{now.Year}{now.Hour}{now.Minute}{now.Second}.jpg");
+            // The name is built from day, month, year and time, each padded, so two different
+            // times give different names.
+            try {
+                mediaService.SaveImageFromByte(imageBytes, $"touchpoints_{now.Day:00}{now.Month:00}{now.Year}{now.Hour:00}{now.Minute:00}{now.Second:00}.jpg");
+            } catch (Exception) {
+                // Nothing was saved, so the saved message is not shown
+                await contentPage.DisplayAlert(Strings["save-image"], Strings["save-error"], Strings["common-ok"]);
+                return;
+            }
 
             // Wait
             await contentPage.DisplayAlert(Strings["save-image"], Strings["save-saved"], Strings["common-ok"]);
@@ -440,7 +452,7 @@ namespace ObteVan.ViewModels {
         /// EVENT AFTER => Share file tapped
         /// </summary>
         private async System.Threading.Tasks.Task ShareFileAsync() {
-            // Any failure in writing or sharing is swallowed, so the user sees no error.
+            // Any failure in writing or sharing is shown to the user.
             try {
                 // File path
                 string cacheFile = Path.Combine(FileSystem.CacheDirectory, $"{Strings["touchpoints"]}.jpg");
@@ -462,7 +474,9 @@ namespace ObteVan.ViewModels {
                         ? new System.Drawing.Rectangle(0, 20, 0, 0)
                         : System.Drawing.Rectangle.Empty
                 });
-            } catch (Exception) { }
+            } catch (Exception) {
+                await contentPage.DisplayAlert(Strings["touchpoints-image"], Strings["share-error"], Strings["common-ok"]);
+            }
         }
 
         /// <summary>
@@ -686,7 +700,8 @@ namespace ObteVan.ViewModels {
                 }
 
                 // Convert surface pixels to byte[]
-                using (SKBitmap surfaceBitmap = SKBitmap.FromImage(surface.Snapshot())) {
+                using SKImage snapshot = surface.Snapshot();
+                using (SKBitmap surfaceBitmap = SKBitmap.FromImage(snapshot)) {
                     // The crop covers the letterboxed image area on the surface, so the exported
                     // JPEG leaves out the empty bands.
                     float left = 0;
@@ -694,8 +709,8 @@ namespace ObteVan.ViewModels {
                     float top = 0;
                     float bottom = surfaceBitmap.Height;
 
-                    // Landscape
-                    if (bitmap.Width > bitmap.Height) {
+                    // Wider than the surface: the image fills its width, with bands above and below
+                    if (bitmap.Width * surfaceBitmap.Height > bitmap.Height * surfaceBitmap.Width) {
                         // Calc percent of resize
                         float percent = surfaceBitmap.Width / (float)bitmapStep2.Width;
 
@@ -703,7 +718,7 @@ namespace ObteVan.ViewModels {
                         float widthPercent = Convert.ToInt32(bitmapStep2.Height * percent);
                         top = surfaceBitmap.Height / 2f - widthPercent / 2;
                         bottom = top + widthPercent;
-                    } else { // Portrait
+                    } else { // Narrower: it fills the height, with bands left and right
                         // Calc percent of resize
                         float percent = surfaceBitmap.Height / (float)bitmapStep2.Height;
 
@@ -715,9 +730,8 @@ namespace ObteVan.ViewModels {
 
                     // Apply crop
                     SKRect croppedRect = new SKRect(left, top, right, bottom);
-                    // Example: a 1000x500 surface with a 2000x1500 image gives a scale of 0.5, an
-                    // image height of 750 and a top of -125. The crop can then go beyond the
-                    // surface when the image is taller than the surface's aspect allows.
+                    // Example: a 1000x500 surface with a 2000x1500 image fills the height at a
+                    // scale of 1/3, so the crop is 667x500 from a left of 166.5.
                     SKImageInfo croppedInfo = new SKImageInfo((int)(croppedRect.Right - croppedRect.Left), (int)(croppedRect.Bottom - croppedRect.Top));
                     using SKSurface croppedSurface = SKSurface.Create(croppedInfo);
                     using SKPaint croppedPaint = new SKPaint {
@@ -729,7 +743,9 @@ namespace ObteVan.ViewModels {
                     croppedSurface.Canvas.DrawBitmap(surfaceBitmap, croppedRect, croppedInfo.Rect, croppedPaint);
 
                     // Get image bytes
-                    imageBytes = croppedSurface.Snapshot()?.Encode(SKEncodedImageFormat.Jpeg, 90)?.ToArray();
+                    using SKImage croppedImage = croppedSurface.Snapshot();
+                    using SKData croppedData = croppedImage?.Encode(SKEncodedImageFormat.Jpeg, 90);
+                    imageBytes = croppedData?.ToArray();
                 }
             }
 

@@ -75,9 +75,10 @@ namespace ObteVan.ViewModels
             {
                 response = await httpClient.GetAsync(String.Format("{0}?timestamp={1}", FeedUrl, DateTime.UtcNow.ToBinary()));
             }
-            catch (HttpRequestException)
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
-                // An unreachable server is a failed download too, so the retry prompt shows.
+                // An unreachable server or a timeout is a failed download too, so the retry prompt
+                // shows.
                 response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
             }
 
@@ -90,6 +91,10 @@ namespace ObteVan.ViewModels
                 }
                 catch { }
             }
+
+            // Released before any retry, which makes its own client.
+            response.Dispose();
+            httpClient.Dispose();
 
             // A JSON body of null also lands here and shows the retry prompt.
             if (!response.IsSuccessStatusCode || TrainingVideos == null)
