@@ -370,11 +370,9 @@ namespace ObteVan.ViewModels {
                 if (photo is null) return;
 
                 // Make copy because stream is temporary only
-                MemStream = new MemoryStream();
                 // The plugin stream is temporary, so its bytes are copied out. The stream is left
                 // at its end, and the paint rewinds it before decoding.
-                using (Stream photoStream = photo.GetStream())
-                    photoStream.CopyTo(MemStream);
+                MemStream = photo.GetImageData();
                 photo.Dispose();
             } else {
                 // Cancel or a dismissed sheet leaves the current image as it is.
