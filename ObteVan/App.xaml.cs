@@ -60,7 +60,7 @@ namespace ObteVan
         /// enabled check passes.
         /// </summary>
         public async Task<bool> RequestPermissions(bool CheckCamera = true, bool CheckPhotos = true,
-            bool CheckSorage = true)
+            bool CheckStorage = true)
         {
             if (CheckCamera)
             {
@@ -109,7 +109,7 @@ namespace ObteVan
                 }
             }
 
-            if (CheckSorage)
+            if (CheckStorage)
             {
                 var storageReadStatus = await Permissions.RequestAsync<Permissions.StorageRead>().ConfigureAwait(true);
                 if (storageReadStatus < PermissionStatus.Granted)

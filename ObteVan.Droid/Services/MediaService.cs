@@ -35,16 +35,16 @@ namespace ObteVan.Droid.Services
             {
 
             // The pictures folder is assumed to exist already; it is not created here.
-            var filePath = ((Java.IO.File)Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures)).ToString();
-            var filename = System.IO.Path.Combine(filePath, fileName);
+            var picturesPath = ((Java.IO.File)Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures)).ToString();
+            var filePath = System.IO.Path.Combine(picturesPath, fileName);
             // An existing file with the same name is overwritten.
-            System.IO.File.WriteAllBytes(filename, imageByte);
+            System.IO.File.WriteAllBytes(filePath, imageByte);
 
             Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
 
             // Without this scan broadcast the file is on disk but not in the gallery until the
             // next system scan.
-            mediaScanIntent.SetData(Android.Net.Uri.FromFile(new Java.IO.File(filename)));
+            mediaScanIntent.SetData(Android.Net.Uri.FromFile(new Java.IO.File(filePath)));
             CurrentContext.SendBroadcast(mediaScanIntent);
             }
             catch (Exception)

@@ -36,7 +36,7 @@ namespace ObteVan.ViewModels {
         }
 
         /// <summary>
-        /// EVENT AFRER => Download app
+        /// EVENT AFTER => Download app
         /// </summary>
         private async System.Threading.Tasks.Task DownloadAppCommandEventAsync(string AppName) {
             // Var app

@@ -178,11 +178,11 @@ namespace ObteVan.ViewModels {
                 Canvas.InvalidateSurface();
             }
         }
-        private bool isLansdcape = true;
-        public bool IsLansdcape {
-            get => isLansdcape;
+        private bool isLandscape = true;
+        public bool IsLandscape {
+            get => isLandscape;
             set {
-                isLansdcape = value;
+                isLandscape = value;
                 OnPropertyChanged();
             }
         }
@@ -240,7 +240,7 @@ namespace ObteVan.ViewModels {
         /// <summary>
         /// COMMAND => New happend
         /// </summary>
-        public Command NewTappedCommand => new Command(StartAgainAsync);
+        public Command NewTappedCommand => new Command(StartAgain);
 
         /// <summary>
         /// The canvas must be the one this page shows; point lists start empty and are only cleared
@@ -299,7 +299,7 @@ namespace ObteVan.ViewModels {
         }
 
         /// <summary>
-        /// EVENT AFTER => Filter: Image picker command
+        /// EVENT AFTER => Color picker
         /// </summary>
         private async System.Threading.Tasks.Task TouchPointColorTappedCommandEvent() => await App.Current.MainPage.Navigation.PushModalAsync(new Views.ColorPickerPage(TouchPointsColor, (c) => TouchPointsColor = c));
 
@@ -480,7 +480,7 @@ namespace ObteVan.ViewModels {
         /// <summary>
         /// EVENT AFTER => Start again
         /// </summary>
-        private void StartAgainAsync() {
+        private void StartAgain() {
             // Assign properties
             TouchPointsStep = 1;
 
@@ -672,8 +672,8 @@ namespace ObteVan.ViewModels {
                         FilterQuality = SKFilterQuality.High,
                         IsAntialias = true
                     };
-                    SKColor.TryParse("#FFFFFF", out SKColor copyColor);
-                    paintFill.Color = copyColor;
+                    SKColor.TryParse("#FFFFFF", out SKColor white);
+                    paintFill.Color = white;
                     canvas.DrawCircle((float)sequence.X, (float)sequence.Y, 30, paintFill);
 
                     // Draw circle border
@@ -683,8 +683,8 @@ namespace ObteVan.ViewModels {
                         IsStroke = true,
                         StrokeWidth = 2
                     };
-                    SKColor.TryParse("#000000", out SKColor skTouchPointsColor);
-                    paint.Color = skTouchPointsColor;
+                    SKColor.TryParse("#000000", out SKColor black);
+                    paint.Color = black;
                     canvas.DrawCircle((float)sequence.X, (float)sequence.Y, 30, paint);
 
                     // Draw number
@@ -709,21 +709,21 @@ namespace ObteVan.ViewModels {
 
                     // Wider than the surface: the image fills its width, with bands above and below
                     if (bitmap.Width * surfaceBitmap.Height > bitmap.Height * surfaceBitmap.Width) {
-                        // Calc percent of resize
-                        float percent = surfaceBitmap.Width / (float)bitmapStep2.Width;
+                        // Scale of the resize
+                        float scale = surfaceBitmap.Width / (float)bitmapStep2.Width;
 
                         // Crop image
-                        float widthPercent = Convert.ToInt32(bitmapStep2.Height * percent);
-                        top = surfaceBitmap.Height / 2f - widthPercent / 2;
-                        bottom = top + widthPercent;
+                        float scaledHeight = Convert.ToInt32(bitmapStep2.Height * scale);
+                        top = surfaceBitmap.Height / 2f - scaledHeight / 2;
+                        bottom = top + scaledHeight;
                     } else { // Narrower: it fills the height, with bands left and right
-                        // Calc percent of resize
-                        float percent = surfaceBitmap.Height / (float)bitmapStep2.Height;
+                        // Scale of the resize
+                        float scale = surfaceBitmap.Height / (float)bitmapStep2.Height;
 
                         // Crop image
-                        float widthPercent = Convert.ToInt32(bitmapStep2.Width * percent);
-                        left = surfaceBitmap.Width / 2f - widthPercent / 2;
-                        right = left + widthPercent;
+                        float scaledWidth = Convert.ToInt32(bitmapStep2.Width * scale);
+                        left = surfaceBitmap.Width / 2f - scaledWidth / 2;
+                        right = left + scaledWidth;
                     }
 
                     // Apply crop

@@ -43,9 +43,9 @@ namespace ObteVan.Views
 
                     // A square size counts as portrait, for example 800 by 800.
                     if (width > height)
-                        viewModel.IsLansdcape = true;
+                        viewModel.IsLandscape = true;
                     else
-                        viewModel.IsLansdcape = false;
+                        viewModel.IsLandscape = false;
                 });
             }
         }
