@@ -29,13 +29,13 @@ namespace ObteVan.Droid.Services
          
         }
 
+        /// <summary>
+        /// A failure is passed on, so the caller can tell the user that nothing was saved.
+        /// </summary>
         public void SaveImageFromByte(byte[] imageByte, string fileName)
         {
-            try
-            {
-
             // The pictures folder is assumed to exist already; it is not created here.
-            var picturesPath = ((Java.IO.File)Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures)).ToString();
+            var picturesPath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures).ToString();
             var filePath = System.IO.Path.Combine(picturesPath, fileName);
             // An existing file with the same name is overwritten.
             System.IO.File.WriteAllBytes(filePath, imageByte);
@@ -46,12 +46,6 @@ namespace ObteVan.Droid.Services
             // next system scan.
             mediaScanIntent.SetData(Android.Net.Uri.FromFile(new Java.IO.File(filePath)));
             CurrentContext.SendBroadcast(mediaScanIntent);
-            }
-            catch (Exception)
-            {
-                // Passed on, so the caller can tell the user that nothing was saved.
-                throw;
-            }
         }
 
 

@@ -9,8 +9,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using DeviceIdiom = Xamarin.Essentials.DeviceIdiom;
-using SKHighContrastConfigInvertStyle = SkiaSharp.SKHighContrastConfigInvertStyle;
 
 namespace ObteVan.ViewModels {
     /// <summary>
@@ -462,7 +460,6 @@ namespace ObteVan.ViewModels {
                 File.WriteAllBytes(cacheFile, imageBytes);
 
                 // Share file
-                _ = File.ReadAllBytes(cacheFile);
                 // On iOS tablets the share sheet needs an anchor rectangle; elsewhere an empty
                 // rectangle is passed.
                 await Share.RequestAsync(new ShareFileRequest {
@@ -672,8 +669,7 @@ namespace ObteVan.ViewModels {
                         FilterQuality = SKFilterQuality.High,
                         IsAntialias = true
                     };
-                    SKColor.TryParse("#FFFFFF", out SKColor white);
-                    paintFill.Color = white;
+                    paintFill.Color = SKColors.White;
                     canvas.DrawCircle((float)sequence.X, (float)sequence.Y, 30, paintFill);
 
                     // Draw circle border
@@ -683,8 +679,7 @@ namespace ObteVan.ViewModels {
                         IsStroke = true,
                         StrokeWidth = 2
                     };
-                    SKColor.TryParse("#000000", out SKColor black);
-                    paint.Color = black;
+                    paint.Color = SKColors.Black;
                     canvas.DrawCircle((float)sequence.X, (float)sequence.Y, 30, paint);
 
                     // Draw number
